@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class BuildVersion : MonoBehaviour {
+	
+	void Start () {
+		GetComponent<UILabel>().text += Version.BuildNumber.ToString();
+	}
+}

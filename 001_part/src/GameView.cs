@@ -1,0 +1,8 @@
+public class GameView : BaseView
+{
+    public void OnPause()
+    {
+        if (Singleton<GameManager>.Instance.OnGamePause())
+            MainViewManager.Instance.OnPause();
+    }
+}
