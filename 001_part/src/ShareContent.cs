@@ -65,16 +65,17 @@ public class ShareContent : MonoBehaviour
 		if(mainSprite != null)
 		{
 			DebugHelper.Log ("Game phrase: " + LoseView.KeyPhraseComplete);
-			// Phrases containing "default" skip the lookup and take a random texture; integer
-			// Random.Range excludes its upper bound, so indexes stay within 0..Count-1.
-			if (phrase.Contains ("default")) {
+			// The lose view's phrase key, not its displayed text, picks the picture: the "default"
+			// key skips the lookup and takes a random texture; integer Random.Range excludes its
+			// upper bound, so indexes stay within 0..Count-1.
+			if (LoseView.KeyPhraseComplete.Contains ("default")) {
 				mainSprite.mainTexture = textures[UnityEngine.Random.Range (0, textures.Count)];
 			} else {
-				// The first settings entry whose phrase_id contains the phrase is used; its
+				// The first settings entry whose phrase_id contains the phrase key is used; its
 				// picture ids match texture names by substring, and Find gives null when no name
 				// matches.
 				PicPhraseRef phraseRef = Singleton<GameSettings>.Instance.PicPhraseRefs.Find ((p) => {
-					return p.phrase_id.Contains(phrase);
+					return p.phrase_id.Contains(LoseView.KeyPhraseComplete);
 				});
 
 				if (phraseRef != null) {
