@@ -1,0 +1,6 @@
+public enum AchievementParameters
+{
+	GameOver,
+	FirstBeastScore,
+	AP13_ShareCount
+}

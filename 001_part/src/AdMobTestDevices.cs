@@ -1,0 +1,4 @@
+public static class AdMobTestDevices
+{
+	public static string[] devices = new string[0];
+}

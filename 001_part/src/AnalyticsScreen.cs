@@ -1,0 +1,11 @@
+public enum AnalyticsScreen
+{
+	MENU,
+	GAME,
+	LOSE,
+	PAUSE,
+	SAVE_ME,
+	RATE_US,
+	SHOP,
+	SETTINGS,
+}

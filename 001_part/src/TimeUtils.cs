@@ -1,0 +1,9 @@
+using System;
+
+public static class TimeUtils
+{
+	public static int GetTimeStamp()
+	{
+		return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+	}
+}

@@ -1,0 +1,6 @@
+public enum TimerType
+{
+	Digital,
+	Long,
+	Sprite,
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class UpdateOnEnableBeahaviour : MonoBehaviour
+{
+	protected virtual void OnDisable()
+	{
+	}
+}
