@@ -187,7 +187,7 @@ public static class GameWorld
 		logo.AddComponent<UITexture>();
 		logo.AddComponent<LogoLocalization>().textureName = "logo";
 		menu.text = Label(c, "Message");
-		menu.play = Label(Button(c, "Start", menu.OnStart), "Command");
+		menu.play = Label(Button(c, "Start", menu.OnStart), "Start");
 		menu.play.gameObject.AddComponent<UILabelLocalizator>().gameViewKey = UILabelLocalizator.GameViewKeys.tapToStart;
 		Button(c, "Settings", mvm.OnSettingsView);
 		FooterButtons(g, c);
@@ -210,7 +210,7 @@ public static class GameWorld
 		lose.textLbl = Label(texts, "Phrase");
 		lose.shareButtonGameObject = Button(texts, "Share", () => g.footer.OnShareContent());
 		lose.shareButtonGameObject.AddComponent<UISprite>();
-		lose.shareTextLabel = Label(lose.shareButtonGameObject, "Caption");
+		lose.shareTextLabel = Label(lose.shareButtonGameObject, "Share");
 		GameObject score = Child(texts, "Score");
 		score.AddComponent<UIWidget>();
 		lose.scorePart = Child(score, "ScorePart");
@@ -224,7 +224,7 @@ public static class GameWorld
 		picture.SetActive(false);
 		SharePicture(picture);
 		lose.restartButtonGameObject = Button(c, "Restart", lose.OnRestart);
-		lose.tapToRestart = Label(lose.restartButtonGameObject, "Command");
+		lose.tapToRestart = Label(lose.restartButtonGameObject, "Restart");
 		Footer footer = g.footer = Child(c, "Footer").AddComponent<Footer>();
 		footer.loseView = lose;
 		footer.shareContent = card;
@@ -244,14 +244,14 @@ public static class GameWorld
 		pause.pause = Label(c, "Title");
 		pause.scoreLbl = Label(c, "Score");
 		pause.textPause = Label(c, "Message");
-		pause.restart = Label(Button(c, "Resume", pause.ToPreviousView), "Command");
+		pause.restart = Label(Button(c, "Resume", pause.ToPreviousView), "Resume");
 
 		SaveMeView save = View<SaveMeView>(viewsRoot, "SaveMe", AnalyticsScreen.SAVE_ME, out c);
 		save.scoreLabel = Label(c, "Score");
 		save.saveMeMessage = Label(c, "Message");
 		save.progressBar = Child(c, "Progress").AddComponent<UIProgressBar>();
 		GameObject handle = DragHandle(g, save.gameObject, c);
-		save.saveMeCommand = Label(handle, "Command");
+		save.saveMeCommand = Label(handle, "Handle");
 		UIEventTrigger drag = handle.GetComponent<UIEventTrigger>();
 		EventDelegate.Add(drag.onDragStart, () => save.OnDragStart(handle));
 		EventDelegate.Add(drag.onDragEnd, () => save.OnDragEnd(handle));
@@ -270,7 +270,7 @@ public static class GameWorld
 		rate.rateUsMeassege = Label(c, "Message");
 		rate.progressBar = Child(c, "Progress").AddComponent<UIProgressBar>();
 		handle = DragHandle(g, rate.gameObject, c);
-		rate.rateUsCommand = Label(handle, "Command");
+		rate.rateUsCommand = Label(handle, "Handle");
 		drag = handle.GetComponent<UIEventTrigger>();
 		EventDelegate.Add(drag.onDragStart, rate.DragStart);
 		EventDelegate.Add(drag.onDragEnd, rate.DragEnd);
@@ -282,22 +282,22 @@ public static class GameWorld
 		rate.analiticsRateUsClick = Event(rate.gameObject, "RateUs:Click");
 
 		ShopView shop = View<ShopView>(viewsRoot, "Shop", AnalyticsScreen.SHOP, out c);
-		shop.removeAdsLabel = Label(Button(c, "Buy", shop.OnPurchaseNoAds), "Caption");
-		shop.restorePurchasesLabel = Label(Button(c, "Restore", shop.OnRestoreNoAds), "Caption");
-		shop.returnButtonLabel = Label(Button(c, "Return", shop.ToPreviouseView), "Caption");
+		shop.removeAdsLabel = Label(Button(c, "Buy", shop.OnPurchaseNoAds), "Buy");
+		shop.restorePurchasesLabel = Label(Button(c, "Restore", shop.OnRestoreNoAds), "Restore");
+		shop.returnButtonLabel = Label(Button(c, "Return", shop.ToPreviouseView), "Return");
 		shop.restoreAnaliticsEventTrigger = Event(shop.gameObject, "Shop:Restore");
 
 		SettingsView settings = View<SettingsView>(viewsRoot, "Settings", AnalyticsScreen.SETTINGS, out c);
-		settings.returnButtonLabel = Label(Button(c, "Return", settings.ToPreviouseView), "Caption");
-		settings.languageLabel = Label(Button(c, "Language", settings.OnLanguageButtonClicked), "Caption");
+		settings.returnButtonLabel = Label(Button(c, "Return", settings.ToPreviouseView), "Return");
+		settings.languageLabel = Label(Button(c, "Language", settings.OnLanguageButtonClicked), "Language");
 		// The switches: a button each, with a state mark standing in for the check sprite.
 		UILabel soundState = null, musicState = null;
 		GameObject sounds = Button(c, "Sounds", () => { SoundExtensions.IsSoundsOn = !SoundExtensions.IsSoundsOn; soundState.text = OnOff(SoundExtensions.IsSoundsOn); });
-		settings.soundsLabel = Label(sounds, "Caption");
-		soundState = Label(sounds, "State", OnOff(SoundExtensions.IsSoundsOn));
+		settings.soundsLabel = Label(sounds, "Sounds");
+		soundState = Label(sounds, "SoundsState", OnOff(SoundExtensions.IsSoundsOn));
 		GameObject musicSwitch = Button(c, "Music", () => { SoundExtensions.IsMusicOn = !SoundExtensions.IsMusicOn; musicState.text = OnOff(SoundExtensions.IsMusicOn); music.musicSource.PlayMusic(); });
-		settings.musicLabel = Label(musicSwitch, "Caption");
-		musicState = Label(musicSwitch, "State", OnOff(SoundExtensions.IsMusicOn));
+		settings.musicLabel = Label(musicSwitch, "Music");
+		musicState = Label(musicSwitch, "MusicState", OnOff(SoundExtensions.IsMusicOn));
 
 		mvm.mainMenuView = mvm.defaultView = g.mainMenu = menu.gameObject;
 		mvm.gameView = g.gameView = game.gameObject;

@@ -6,7 +6,7 @@ using System.IO;
 using System.Threading;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
 	const string Help = @"commands:
   start, restart, pause, resume     the buttons of the menu, lose, game and pause screens
@@ -29,7 +29,7 @@ static class Program
 		{ "leaderboard", "Leaderboard" }, { "achievements", "Achievements" }, { "yes", "Yes" }, { "no", "No" },
 	};
 
-	static Game game;
+	public static Game game;
 
 	static void Main()
 	{
@@ -52,23 +52,30 @@ static class Program
 		string line;
 		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
 		{
-			string[] w = line.Trim().ToLowerInvariant().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-			if (w.Length == 0) continue;
+			if (line.Trim().Length == 0) continue;
 			if (Console.IsInputRedirected) Console.WriteLine("> " + line.Trim());
-			string refused = Do(w[0], w.Length > 1 ? w[1] : null);
+			string refused = Command(line);
 			if (refused != null)
 			{
 				if (refused.Length > 0) Console.WriteLine(refused);
 				continue;
 			}
 			Show();
+			if (EngineHost.QuitRequested) Console.WriteLine("(the game has quit)");
 		}
 		if (EngineHost.QuitRequested) return;
 		Application.Quit();
 		foreach (string s in EngineHost.Said) Console.WriteLine(s);
 	}
 
-	// Delivers one command and lets time pass; says why when it is refused (then nothing changes).
+	// Delivers one command line to the game and lets time pass; says why when it is refused
+	// (then nothing changes). Tests drive the game through it as a player would.
+	public static string Command(string line)
+	{
+		string[] w = line.Trim().ToLowerInvariant().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		return w.Length == 0 ? "" : Do(w[0], w.Length > 1 ? w[1] : null);
+	}
+
 	static string Do(string cmd, string arg)
 	{
 		float seconds;
@@ -103,7 +110,8 @@ static class Program
 				}
 				break;
 		}
-		Pass(1f);
+		if (!EngineHost.QuitRequested) Pass(1f);
+		for (int i = 0; i < 20 && MainViewManager.Instance.IsViewChanging; i++) Pass(0.1f);
 		return null;
 	}
 
