@@ -82,7 +82,9 @@ namespace UnityEngine
 
 		public static void ResetWorld()
 		{
-			foreach (GameObject g in objects.ToArray()) if (g.transform.parent is null) Object.Destroy(g);
+			// A teardown may create objects (a singleton asked for in OnDisable): destroy those too.
+			for (int i = 0; i < 5 && objects.Exists(g => !g.destroyed); i++)
+				foreach (GameObject g in objects.ToArray()) if (!g.destroyed && g.transform.parent is null) Object.Destroy(g);
 			objects.Clear(); dead.Clear(); comps.Clear(); routines.Clear(); invokes.Clear(); later.Clear();
 			keys.Clear(); pressed.Clear(); Said.Clear();
 			now = 0; FrameCount = 0; QuitRequested = false;
