@@ -137,7 +137,7 @@ public static class GameWorld
 		music.dragSound = Clip("drag");
 		Add<UserPrefs>(root);
 		ShopManager shopManager = Add<ShopManager>(root);
-		shopManager.config = new TextAsset(System.IO.File.ReadAllText(System.IO.Path.Combine(EngineHost.ResourcesPath, "ShopConfig.json")));
+		shopManager.config = Resources.Load<TextAsset>("ShopConfig");
 		shopManager.analitEventPreNoAds = Event(shopManager.gameObject, "Shop:NoAds:Purchase");
 		shopManager.analitEventConfirmNoAds = Event(shopManager.gameObject, "Shop:NoAds:Confirm");
 		AdsController ads = Add<AdsController>(root);

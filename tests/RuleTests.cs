@@ -32,7 +32,7 @@ public class RuleTests : IDisposable
 		return new GameObject("Settings").AddComponent<GameSettings>();
 	}
 
-	static string Res(string name) { return File.ReadAllText(Path.Combine(EngineHost.ResourcesPath, name)); }
+	static string Res(string name) { return Resources.Load<TextAsset>(name).text; }
 
 	static string J<T>(IEnumerable<T> items) { return string.Join(",", items); }
 
@@ -52,8 +52,8 @@ public class RuleTests : IDisposable
 	public void SettingsDataSurvivesJson()
 	{
 		GameSettingsData a = new GameSettingsData(), b = new GameSettingsData();
-		a.FromJson(Res("PhrasesSettings.json"));
-		a.FromJson(Res("DefaultSettings.json"));
+		a.FromJson(Res("PhrasesSettings"));
+		a.FromJson(Res("DefaultSettings"));
 		b.FromJson(MiniJSON.jsonEncode(a));
 		Assert.Equal(Sig(a), Sig(b));
 		Assert.Equal(new[] { 10, 5, 0 }, b.LevelSettings.Select(l => l.breakPointScore));
@@ -222,7 +222,7 @@ public class RuleTests : IDisposable
 	[Fact]
 	public void ProductsParseAndSurviveTheCache()
 	{
-		ProductsCache cache = Res("ShopConfig.json").toObject<ProductsCache>();
+		ProductsCache cache = Res("ShopConfig").toObject<ProductsCache>();
 		cache = MiniJSON.jsonEncode(cache).toObject<ProductsCache>();
 		Product p = cache.GetBySKU("no_ads");
 		Assert.Equal("com.game.noads", p.externalPrice.sku);

@@ -99,7 +99,6 @@ public class PopupStack : MonoBehaviour
 			popups.Remove(blocker);
 			blocker.Hide();
 			Remove(blocker);
-			blocker = null;
 		}
 		Messenger.Broadcast("HideBlocker");
 	}
