@@ -62,6 +62,7 @@ public class Game
 		GameObject v = CurrentView;
 		s.Append("screen: ").Append(v != null ? v.name : "-").Append('\n');
 		if (v != null) Describe(v.transform, s);
+		Describe(allAfterLoad.transform, s);
 		foreach (Transform p in Walk(popups.transform))
 			if (p.parent == popups.transform && p.GetComponent<Popup>() != null)
 			{

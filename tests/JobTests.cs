@@ -19,6 +19,7 @@ public class JobTests : IDisposable
 	{
 		Assert.True(w.Shows("Start: " + Phrase("tapToStart")), w.Screen);
 		Assert.True(w.Shows("Message: " + Phrase("firstGameLaunch")), w.Screen);
+		Assert.True(w.Shows("Version: build " + Version.BuildNumber) && w.Shows(" FPS ("), w.Screen);
 		Assert.Contains("\"AdsStartTimeDelay\":60", Pref("gameSettings"));
 		w.Launch();
 		string message = G.mainMenu.GetComponent<MainMenuView>().text.text;
