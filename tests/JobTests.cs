@@ -1,5 +1,7 @@
 // One test per job of the game, played through the start's objects as a player would.
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GameAnalyticsSDK;
@@ -25,6 +27,10 @@ public class JobTests : IDisposable
 		string message = G.mainMenu.GetComponent<MainMenuView>().text.text;
 		Assert.Contains(message, new[] { Phrase("gameLaunch"), Phrase("gameLaunch_2") });
 		Assert.True(w.Shows("Start: " + Phrase("tapToStart")));
+		UILabel label = new GameObject("Paused").AddComponent<UILabel>();
+		label.gameObject.AddComponent<UILabelLocalizator>().gameViewKey = UILabelLocalizator.GameViewKeys.pause;
+		EngineHost.Step();
+		Assert.Equal(Phrase("pause"), label.text);
 	}
 
 	[Fact] // 2: the server's settings replace and are stored; with the server down the stored ones run
@@ -115,6 +121,10 @@ public class JobTests : IDisposable
 		Assert.Equal(2, w.Score);
 		w.Meet();
 		Assert.Equal(3, w.Score);
+		bool? finished = null;
+		AdsController.Instance.ShowUnityAd(AdsController.UnityAdsZone.SaveMe, r => finished = r);
+		w.Run(0.1f);
+		Assert.True(finished);
 	}
 
 	[Fact] // 7: rate-us runs out into lose; in a new install a drag opens the review page, then lose
@@ -282,6 +292,8 @@ public class JobTests : IDisposable
 		w.Click("Shop");
 		Assert.Contains("design Shop:Open", GameAnalytics.Events);
 		Assert.Contains("design Screen:SHOP", GameAnalytics.Events);
+		AnaliticsManager.Instance.LogEvent("Lose", new Dictionary<string, string> { { "phrase", "goodGame" }, { "mood", "calm" }, { "score", "3" } });
+		Assert.Equal("design Lose::calm:score 3", GameAnalytics.Events.Last());
 	}
 
 	[Fact] // 15: a message popup's timer runs out into its callback; yes and cancel; the blocker holds the back key
@@ -297,6 +309,12 @@ public class JobTests : IDisposable
 		Assert.False(timedOut);
 		w.Run(1.5f);
 		Assert.True(timedOut && !PopupStack.popupsOpen && !w.Shows("Time is short"));
+		PopupStack.Instance.ShowMessage("Time is up");
+		TopPopup().Lifetime = 1f;
+		TopPopup().onCancel = () => no = true;
+		w.Run(1.5f);
+		Assert.True(no && !PopupStack.popupsOpen && !w.Shows("Time is up"));
+		no = false;
 		PopupStack.Instance.ShowMessage("Sure?");
 		TopPopup().onChoice1 = () => yes = true;
 		w.Click("Yes");
@@ -320,11 +338,12 @@ public class JobTests : IDisposable
 	public void StoredGame()
 	{
 		Assert.False(UserPrefs.HasStoredGame());
-		UserPrefs.StoreGame(new StoredGameData { score = 7 });
+		UserPrefs.StoreGame(new StoredGameData { score = 7, movesMade = 3, timeLeft = 1.5f, linesBurned = 2, tiles = new List<Hashtable> { new Hashtable { { "c", 4 } } } });
 		Assert.DoesNotContain("\"s\"", Pref("STORED_GAME"));
 		w.Launch();
 		Assert.True(UserPrefs.HasStoredGame());
-		Assert.Equal(7, UserPrefs.GetStoredGame().score);
+		StoredGameData stored = UserPrefs.GetStoredGame();
+		Assert.Equal("7 3 1.5 2 4", stored.score + " " + stored.movesMade + " " + stored.timeLeft + " " + stored.linesBurned + " " + stored.tiles[0]["c"]);
 		UserPrefs.ClearStoredGame();
 		Assert.False(UserPrefs.HasStoredGame());
 		Assert.Equal(0, UserPrefs.GetStoredGame().score);

@@ -44,7 +44,7 @@ public class RuleTests : IDisposable
 			J(d.GameMoodSettings.Select(m => m.breakPointScore + ":" + J(m.phrases.OrderBy(p => p.ID, StringComparer.Ordinal).Select(p => p.ID + "=" + J(p.phraseID))))),
 			J(d.Phrases.Select(p => p.language + "." + p.id + "=" + p.phrase).OrderBy(s => s, StringComparer.Ordinal)),
 			J(d.adsZones.OrderBy(z => z.name, StringComparer.Ordinal).Select(z => z.name + z.enabled + J(z.adsList) + "/" + J(z.fallbackOrder))),
-			J(d.Score_Step), d.obj_Step, d.swipeThreshold, d.PhraseCheetGamesCount, J(d.lbl_gameLaunchMessage), J(d.PicPhraseRefs.Select(r => r.phrase_id).OrderBy(s => s)));
+			J(d.Objectives.OrderBy(o => o.id, StringComparer.Ordinal).Select(o => o.id + "=" + o.wage)), J(d.Score_Step), d.obj_Step, d.swipeThreshold, d.PhraseCheetGamesCount, J(d.lbl_gameLaunchMessage), J(d.PicPhraseRefs.Select(r => r.phrase_id).OrderBy(s => s)));
 	}
 
 	// GameSettingsData: the shipped settings go to JSON and back whole; levels and moods sorted high to low.
@@ -229,6 +229,8 @@ public class RuleTests : IDisposable
 		Assert.Equal(0.99f, p.externalPrice.quantity);
 		Assert.Equal(new[] { "com.game.noads" }, p.GetItemsSKU());
 		Assert.Equal("Remove ads", p.title);
+		foreach (string bare in new[] { "{\"s\":\"bundle\"}", "{\"s\":\"bundle\",\"pr\":[{\"ex\":1}]}" })
+			Assert.Empty(bare.toObject<Product>().GetItemsSKU());
 	}
 
 	// ShopManager: fail -1005 is silent, 7 starts a restore (blocker, inventory query), a fail during it ends the restore; prices come from billing.

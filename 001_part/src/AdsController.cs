@@ -373,6 +373,9 @@ public class AdsController : MonoBehaviour {
 					} else if(result == ShowResult.Failed){
 						Singleton<GameManager>.Instance.GameOverAfterSaveMe(false);
 					}
+					if(adShowSucceded != null){
+						adShowSucceded(result == ShowResult.Finished);
+					}
 						
 					SendAnaliticsEvent("Ads:Rewardable:Show");
 				}

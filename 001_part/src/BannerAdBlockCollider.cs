@@ -21,6 +21,11 @@ public class BannerAdBlockCollider : MonoBehaviour
 		}
 	}
 
+	void OnDestroy()
+	{
+		BannerController.bannerStateChangedAction -= BannerStateChangedAction;
+	}
+
 	private void BannerStateChangedAction(bool b)
 	{
 		SetCollider(b);

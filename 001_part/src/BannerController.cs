@@ -136,7 +136,7 @@ public class BannerController : MonoBehaviour {
     }
 
     void OnAdsRemovedChanged() {
-        if (Singleton<GameManager>.Instance.AdsRemoved) { DestroyBanners();} else { ShowBanner(); }
+        if (Singleton<GameManager>.Instance.AdsRemoved) { DestroyBanners();} else { Initialize(); ShowBanner(); }
     }
 
     void CreateiAd() {

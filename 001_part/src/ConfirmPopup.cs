@@ -241,7 +241,7 @@ public class ConfirmPopup : Popup
 			}
 			else if(onCancel != null)
 			{
-				onCancel();
+				SM_OnCancel();
 			}
 			return;
 		}

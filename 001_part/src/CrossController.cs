@@ -14,6 +14,7 @@ public class CrossController:Singleton<CrossController> {
     }
 
     void PrepareCross(Transform parentTransform) {
+        CancelInvoke("Hide");
         Hide();
         crossLinesUiSprites[0].transform.SetParent(parentTransform);
         crossLinesUiSprites[1].transform.SetParent(parentTransform);

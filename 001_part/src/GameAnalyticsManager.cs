@@ -45,7 +45,7 @@ public class GameAnalyticsManager : AnalyticsInterface {
 				GameAnalyticsSDK.GameAnalytics.NewDesignEvent(eventName, 1);
 			}  else {
 				foreach(KeyValuePair<string, string> parameter in parameters){
-					if(val != parameter.Value || string.IsNullOrEmpty(val)){
+					if(Single.TryParse(parameter.Value, out f) || Boolean.TryParse(parameter.Value, out b)){
 						string value = parameter.Value;
 						if(Boolean.TryParse(parameter.Value, out b)){
 							value = b ? "1" : "0";

@@ -304,6 +304,7 @@ public class GameSettings : Singleton<GameSettings>
 		else
 		{
 			ResetGameSettings();
+			mainUICamera.touchDragThreshold = settingsData.touchDragThreshold;
 			UpdatePhrases();
 		}
 				

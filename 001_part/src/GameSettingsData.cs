@@ -552,7 +552,7 @@ public class GameSettingsData : JsonInterface
         json["continuousTapThreshold"] = continuousTapThreshold;
 
         json["press_Hold_Duration"] = press_Hold_Duration;
-        json["Score_Step"] = ScoreStepsToJson();
+        if (Score_Step != null) json["Score_Step"] = ScoreStepsToJson();
         json["timed_hold"] = timed_hold ? 1 : 0;
         json["font_scale"] = font_scale;
         json["PhraseCheetGamesCount"] = PhraseCheetGamesCount;
@@ -583,6 +583,7 @@ public class GameSettingsData : JsonInterface
         json["min_top"] = objective.min_top;
         json["max_bot"] = objective.max_bot;
         json["max_top"] = objective.max_top;
+        json["Wage"] = objective.wage;
         return json;
     }
 

@@ -51,7 +51,8 @@ public class LoseView : BaseView
                     AchievementsManager.Instance.IncrementParameterValue(AchievementParameters.FirstBeastScore,1);
                     newRecordLbl.text = ScoreManager.bestScore.ToString();
                     phrase = GameLocalization.GetRandom(Singleton<GameSettings>.Instance.lbl_gameCompleteWithBestScoreMessage,
-                                                        "lbl_gameCompleteWithBestScoreMessage");
+                                                        "lbl_gameCompleteWithBestScoreMessage",
+                                                        ref keyPhrase);
                     if (!PlayerPrefs.HasKey(firstLaunch))
                     {
                         phrase = GameLocalization.GetRandom(Singleton<GameSettings>.Instance.lbl_gameCompleteWithFirstBestScoreMessage,

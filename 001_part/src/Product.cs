@@ -142,7 +142,7 @@ public class Product : JsonInterface
 			this.qty = (int)json["q"];
 		}
 
-		if (this.prices.Count > 0 && this.prices[0].items.Count > 0)
+		if (this.prices != null && this.prices.Count > 0 && this.prices[0].items != null && this.prices[0].items.Count > 0)
 		{
 			this.externalPrice = this.prices[0].items[0];
 		}
@@ -170,9 +170,10 @@ public class Product : JsonInterface
 	public string[] GetItemsSKU()
 	{
 		List<string> skus = new List<string>();
+		if(this.prices == null) return skus.ToArray();
 		foreach(Price p in this.prices)
 		{
-			if(p.isExternal)
+			if(p.isExternal && p.items != null)
 			{
 				foreach(PriceItem i in p.items)
 				{

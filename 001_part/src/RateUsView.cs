@@ -106,7 +106,7 @@ public class RateUsView : BaseView
 
     public void Click()
     {
-        if (isFail) return;
+        if (isFail || MainViewManager.Instance.IsViewChanging) return;
 		StopAllCoroutines();
         Fail();
     }

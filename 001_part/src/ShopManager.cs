@@ -409,7 +409,7 @@ public class ShopManager : MonoBehaviour
 	{
 		if (string.IsNullOrEmpty(sku)) return null;
 
-		return Array.Find(this.currentInventory.products, p => p.externalPrice.sku != null && p.externalPrice.sku == sku);
+		return Array.Find(this.currentInventory.products, p => p.externalPrice != null && p.externalPrice.sku != null && p.externalPrice.sku == sku);
 	}
 	
 

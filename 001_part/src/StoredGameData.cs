@@ -22,10 +22,26 @@ public class StoredGameData : JsonInterface
 		{
 			tiles = MiniJsonExtensions.asList<Hashtable>((ArrayList)json["t"]);
 		}
+		if(json.Contains("m"))
+		{
+			movesMade = MiniJsonExtensions.GetInt32(json, "m");
+		}
+		if(json.Contains("tl"))
+		{
+			timeLeft = MiniJsonExtensions.GetFloat(json, "tl");
+		}
+		if(json.Contains("lb"))
+		{
+			linesBurned = MiniJsonExtensions.GetInt32(json, "lb");
+		}
 	}
 
 	override public void ToJsonObject(Hashtable json)
 	{
 		json["s"] = score;
+		if(tiles != null) json["t"] = tiles;
+		if(movesMade != 0) json["m"] = movesMade;
+		if(timeLeft != 0) json["tl"] = timeLeft;
+		if(linesBurned != 0) json["lb"] = linesBurned;
 	}
 }

@@ -1,6 +1,6 @@
 /*
- * On start, checks that its object has a UILabel and logs an error if not. It then looks up the
- * localization entry keyed by the chosen enum member's name, such as tapToStart.
+ * On start, checks that its object has a UILabel and logs an error if not. It then shows on the label
+ * the localization entry keyed by the chosen enum member's name, such as tapToStart.
  */
 using UnityEngine;
 
@@ -35,6 +35,6 @@ public class UILabelLocalizator : MonoBehaviour
 			return;
 		}
 
-		GameLocalization.Get(gameViewKey.ToString());
+		_uiLabel.text = GameLocalization.Get(gameViewKey.ToString());
 	}
 }

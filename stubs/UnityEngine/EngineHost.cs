@@ -50,8 +50,7 @@ namespace UnityEngine
 				if (!r.done && !r.eof && FrameCount > r.frame && now >= r.until - Eps) r.Step();
 			foreach (Pending p in invokes.Where(i => i.at <= now + Eps).OrderBy(i => i.at).ToArray())
 			{
-				invokes.Remove(p);
-				if (!p.target.destroyed) Life.Invoke(p.target, p.method, null);
+				if (invokes.Remove(p) && !p.target.destroyed) Life.Invoke(p.target, p.method, null);
 			}
 			foreach (Routine r in routines.ToArray()) if (!r.done && r.eof) r.Step();
 			routines.RemoveAll(r => r.done);

@@ -39,6 +39,11 @@ namespace UnityEngine
 			else EngineHost.invokes.Add(new EngineHost.Pending { target = this, method = m, at = EngineHost.now + time });
 		}
 
+		public void CancelInvoke(string methodName)
+		{
+			EngineHost.invokes.RemoveAll(p => p.target == this && p.method.Name == methodName);
+		}
+
 		internal override void Deactivate()
 		{
 			base.Deactivate();
