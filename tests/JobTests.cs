@@ -204,6 +204,7 @@ public class JobTests : IDisposable
 		Assert.True(w.Until(() => GM.AdsRemoved, 30));
 		Assert.True(Said("[Billing] purchase com.game.noads -> paid"));
 		Assert.True(w.Shows("banner: none"));
+		w.Run(0.1f); // the next frames store the flag (UserPrefs.Update), as they would before a player quits
 		w.Launch();
 		Assert.True(GM.AdsRemoved);
 		Assert.Equal(G.rateUs, w.LoseAt(0));
