@@ -217,9 +217,9 @@ public abstract class BaseAnimation
         obj = gameObj;
     }
 
-    public BaseAnimation(GameObject gameObj, bool flag) : this(gameObj)
+    public BaseAnimation(GameObject gameObj, bool withCoroutine) : this(gameObj)
     {
-        animationWithCoroutine = flag;
+        animationWithCoroutine = withCoroutine;
         if (animationWithCoroutine)
         {
             elements = new List<GameObject>();
@@ -368,11 +368,11 @@ public class LogoAnimation : BaseAnimation
 
     bool afterFade;
 
-    public LogoAnimation(GameObject gameObj, bool flag, bool flag2) : base(gameObj, flag)
+    public LogoAnimation(GameObject gameObj, bool withCoroutine, bool afterFade) : base(gameObj, withCoroutine)
     {
         parent = NGUITools.FindInParents<UIPanel>(obj).gameObject;
 
-        afterFade = flag2;
+        this.afterFade = afterFade;
         logoY = obj.transform.localPosition.y;
     }
 
@@ -425,7 +425,7 @@ public class HeaderWaveAnimation : BaseAnimation
 
     bool isAnchorsDisabled;
 
-    public HeaderWaveAnimation(GameObject gameObj, bool flag) : base(gameObj, flag)
+    public HeaderWaveAnimation(GameObject gameObj, bool withCoroutine) : base(gameObj, withCoroutine)
     {
         headerDelta = (halfScreenHeight - obj.transform.localPosition.y + obj.GetComponent<UIWidget>().height);
     }
@@ -492,7 +492,7 @@ public class HeaderWaveAnimation : BaseAnimation
 
 public class FooterAnimation : BaseAnimation
 {
-    public FooterAnimation(GameObject gameObj, bool flag) : base(gameObj, flag) { }
+    public FooterAnimation(GameObject gameObj, bool withCoroutine) : base(gameObj, withCoroutine) { }
 
     public override void On()
     {
@@ -568,7 +568,7 @@ public class FooterAnimation : BaseAnimation
 public class HeaderFallAnimation : BaseAnimation
 {
     List<List<float>> yForAnimation = new List<List<float>>();
-    public HeaderFallAnimation(GameObject gameObj, bool flag) : base(gameObj, flag)
+    public HeaderFallAnimation(GameObject gameObj, bool withCoroutine) : base(gameObj, withCoroutine)
     {
         elements.Reverse();
         foreach (GameObject element in elements)

@@ -10,11 +10,11 @@ public class FadeAnimation : BaseAnimation
     private UnityEngine.GameObject parent;
     private bool afterFade;
 
-    public FadeAnimation(UnityEngine.GameObject gameObj, bool flag, float dl, bool flag2) : base(gameObj, flag)
+    public FadeAnimation(UnityEngine.GameObject gameObj, bool withCoroutine, float delay, bool afterFade) : base(gameObj, withCoroutine)
     {
-        delay = dl;
+        this.delay = delay;
         parent = NGUITools.FindInParents<UIPanel>(obj).gameObject;
-        afterFade = flag2;
+        this.afterFade = afterFade;
 
         textPosition = elements[0].transform.localPosition;
         if (elements.Count > 1)
