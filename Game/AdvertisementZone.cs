@@ -102,27 +102,23 @@ public class AdvertisementZone : JsonInterface{
 	}
 
 	public VideoAds GetCurrentfallbackVideoAd(AdsController.UnityAdsZone localAdZone){
-		VideoAds current = VideoAds.None;
 		foreach(var element in fallbackOrder){
 			VideoAds ad = ParseStringToEnum(element);
 			if(IsAdReady(ad, localAdZone)){
-				current = ad;
-				return current;
+				return ad;
 			}
 		}
-		return current;
+		return VideoAds.None;
 	}
 
 	public VideoAds GetCurrentfallbackBanner(){
-		VideoAds current = VideoAds.None;
 		foreach(var element in fallbackOrder){
 			VideoAds ad = ParseStringToEnum(element);
 			if(IsBannerReady(ad)){
-				current = ad;
-				return current;
+				return ad;
 			}
 		}
-		return current;
+		return VideoAds.None;
 	}
 
 	private VideoAds ParseStringToEnum(string nameAd){

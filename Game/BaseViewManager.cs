@@ -219,13 +219,12 @@ public class BaseViewManager : MonoBehaviour
 
     void _OnShowViewFinished(GameObject viewObject)
     {
-        GameObject go = viewObject;
-        TweenAlpha t = go.GetComponent<TweenAlpha>();
+        TweenAlpha t = viewObject.GetComponent<TweenAlpha>();
         if (t != null)
         {
             t.value = 1.0f;
         }
-        go.SetActive(true);
+        viewObject.SetActive(true);
         IsViewChanging = false;
     }
 

@@ -311,8 +311,6 @@ public class ContentAnimation : BaseAnimation
         if (scaleTween != null) MonoBehaviour.Destroy(scaleTween);
 
         Off();
-        Vector3 position = obj.transform.localPosition;
-        position.x = 0;
         UITweener tween = FadeObj(obj, 1.0f, 0.0f, GameSettings.animDuration);
         EventDelegate.Add(tween.onFinished, delegate
             {

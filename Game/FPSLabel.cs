@@ -27,8 +27,7 @@ public class FPSLabel : MonoBehaviour
 		float fps = 1.0f / deltaTime;
         if (timeleft <= 0.0)
         {
-            string text = string.Format("{0:0.} FPS ({1:0.0} ms)", fps, msec);
-            label.text = text;
+            label.text = string.Format("{0:0.} FPS ({1:0.0} ms)", fps, msec);
             timeleft = updateInterval;
         }
 	}

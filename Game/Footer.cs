@@ -113,10 +113,7 @@ public class Footer : UpdateOnEnableBeahaviour
     
 	public void OnRateUs()
 	{
-		string url = string.Empty;
-
-		url = NativePluginManager.Instance.androidId;
-		NativePluginManager.OpenReviewPage(url);
+		NativePluginManager.OpenReviewPage(NativePluginManager.Instance.androidId);
 		if(analitEventShareRateUs != null)
 		{
 			analitEventShareRateUs.TriggerEvent();

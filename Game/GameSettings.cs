@@ -368,7 +368,6 @@ public class GameSettings : Singleton<GameSettings>
 		StopCoroutine(RefreshDownloadSettings());
 
 		Request requestPh = NetworkController.Instance.CreateRequest();
-		requestPh = NetworkController.Instance.CreateRequest();
 		requestPh.AddField("z", Z_Phrases);
 		requestPh.AddField("k", "phrases");
 		NetworkController.Instance.GenericSend<SettingsResponse>(requestPh, settingsURL, OnDownloadSuccess);

@@ -32,7 +32,6 @@ public class LevelObjective
 
 	public LevelObjective Clone()
 	{
-		LevelObjective newLevelObjective = new LevelObjective(id, objective.Clone(), wage, (string[])phraseKeys.Clone());
-		return newLevelObjective;
+		return new LevelObjective(id, objective.Clone(), wage, (string[])phraseKeys.Clone());
 	}
 }

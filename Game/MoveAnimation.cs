@@ -26,8 +26,7 @@ public class MoveAnimation : BaseAnimation
         Off();
         var toPos = obj.transform.localPosition;
         toPos.x = 0;
-        EventDelegate.Callback fb = () => Messenger.Broadcast("MoveAnimationOnEnded");
-        EventDelegate.Add(MoveObj(obj, toPos, settings.mixAnimationSettings.arrivedCurve, 0.25f).onFinished, fb, true);
+        EventDelegate.Add(MoveObj(obj, toPos, settings.mixAnimationSettings.arrivedCurve, 0.25f).onFinished, () => Messenger.Broadcast("MoveAnimationOnEnded"), true);
     }
 
     public override void OffWithAnimation()

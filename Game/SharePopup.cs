@@ -38,7 +38,7 @@ public class SharePopup : Popup
 		// cannot replay Enter.
 		ShareContent.onScreenShotAction = delegate() {
 			return; 
-		};;
+		};
 	}
 
 	public void OnDisable()
@@ -46,7 +46,7 @@ public class SharePopup : Popup
 		animationStarted = false;
 		ShareContent.onScreenShotAction = delegate() {
 			return; 
-		};;
+		};
 	}
 
 	public void OnClickEvent()
