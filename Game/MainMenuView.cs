@@ -11,14 +11,14 @@ public class MainMenuView : BaseView
 
         play.text = GameLocalization.GetRandom(Singleton<GameSettings>.Instance.lbl_StartCommand, "lbl_StartCommand");
 
-        if (PlayerPrefs.HasKey("firstLaunch"))
+        if (PlayerPrefs.HasKey(GameSettings.firstLaunchKey))
         {
             text.text = GameLocalization.GetRandom(Singleton<GameSettings>.Instance.lbl_gameLaunchMessage, "lbl_gameLaunchMessage");
         }
         else
         {
             text.text = GameLocalization.GetRandom(Singleton<GameSettings>.Instance.lbl_firstGameLaunchMessage, "lbl_firstGameLaunchMessage");
-            PlayerPrefs.SetString("firstLaunch", "true");
+            PlayerPrefs.SetString(GameSettings.firstLaunchKey, "true");
             PlayerPrefs.Save();
         }
 
