@@ -326,7 +326,7 @@ public class AdsController : MonoBehaviour {
 		}
 	}
 
-	public bool IsRewaedabeleReady(string zoneId = null){
+	public bool IsRewardableReady(string zoneId = null){
 		if (string.IsNullOrEmpty(zoneId)) {
 			DebugHelper.Log("ShowRewardableAd zoneId is null");
 		}

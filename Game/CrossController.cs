@@ -36,18 +36,18 @@ public class CrossController:Singleton<CrossController> {
         }), true);
     }
 
-    public IEnumerator PlaceCross (Vector2 startPos,Vector2 startPos_1, Vector2 endPos, UILabel uiLabel) {
+    public IEnumerator PlaceCross (Vector2 startPos,Vector2 centerPos, Vector2 endPos, UILabel uiLabel) {
         PrepareCross(uiLabel.transform);
         MusicController.Instance.PlayFailSound();
         TextShakeAnim(uiLabel.gameObject);
         yield return new WaitForSeconds(0.15f);
 
 
-        startPos_1.x = startPos.x;
-        int distance = (int)Vector2.Distance(startPos_1, endPos);
-        endPos.x = startPos_1.x + distance;
+        centerPos.x = startPos.x;
+        int distance = (int)Vector2.Distance(centerPos, endPos);
+        endPos.x = centerPos.x + distance;
         endPos.y = startPos.y;
-        Vector2 dir = startPos_1 - endPos;
+        Vector2 dir = centerPos - endPos;
         float angle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg + 180;
         crossLinesUiSprites[0].transform.localPosition = startPos;
         crossLinesUiSprites[0].transform.localRotation = Quaternion.AngleAxis(angle, -Vector3.forward);

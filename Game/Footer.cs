@@ -88,10 +88,10 @@ public class Footer : UpdateOnEnableBeahaviour
 		shareContent.complete -= ShowShareFoto;
 		if(shareContentGameObject != null)
 		{
-			SharePopup sp = shareContentGameObject.GetComponent<SharePopup>();
-			if(sp != null)
+			SharePopup sharePopup = shareContentGameObject.GetComponent<SharePopup>();
+			if(sharePopup != null)
 			{
-				sp.SetTexture(texture);
+				sharePopup.SetTexture(texture);
 			}
 			shareContentGameObject.transform.localPosition = new Vector3(0,200,0);
 			shareContentGameObject.SetActive(true);
@@ -175,10 +175,10 @@ public class Footer : UpdateOnEnableBeahaviour
 		else 
 		{
 			GameObject popup = NGUITools.AddChild(PopupStack.Instance.gameObject, PopupStack.Instance.sharePopup);
-			SharePopup sk = popup.GetComponent<SharePopup>();
-			if(sk != null)
+			SharePopup sharePopup = popup.GetComponent<SharePopup>();
+			if(sharePopup != null)
 			{
-				sk.SetTexture(texture);
+				sharePopup.SetTexture(texture);
 			}
 			PopupStack.Instance.OpenPopupWithEffectBuble(popup);
 			StartCoroutine(WaitAndClose(title, message, destination, delay));

@@ -44,7 +44,7 @@ public class SaveMeView : BaseView
 	bool isFail = false;
 	bool isStartSaveMe = false;
 	
-	GameObject gameOb;
+	GameObject dragStartObject;
 	
 	protected override void OnEnable()
 	{
@@ -182,7 +182,7 @@ public class SaveMeView : BaseView
 		// Only a drag that began while the countdown ran, and ends on its own start object,
 		// counts. StopAllCoroutines halts the countdown so it cannot fail while the ad is
 		// requested.
-		if(isStartDrag && go == gameOb)
+		if(isStartDrag && go == dragStartObject)
 		{
 			coroutine = null;
 			StopAllCoroutines();
@@ -215,7 +215,7 @@ public class SaveMeView : BaseView
 		if(isStart)
 		{
 			isStartDrag = true;
-			gameOb = go;
+			dragStartObject = go;
 		}
 	}
 	
