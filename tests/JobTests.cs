@@ -16,7 +16,7 @@ public class JobTests : IDisposable
 	Game G { get { return w.G; } }
 	public void Dispose() { w.Dispose(); }
 
-	[Fact] // 1: main menu with start text and first-launch message; a returning launch greets otherwise; defaults stored
+	[Fact] // main menu with start text and first-launch message; a returning launch greets otherwise; defaults stored
 	public void Launch()
 	{
 		Assert.True(w.Shows("Start: " + Phrase("tapToStart")), w.Screen);
@@ -33,7 +33,7 @@ public class JobTests : IDisposable
 		Assert.Equal(Phrase("pause"), label.text);
 	}
 
-	[Fact] // 2: the server's settings replace and are stored; with the server down the stored ones run
+	[Fact] // the server's settings replace and are stored; with the server down the stored ones run
 	public void SettingsDownload()
 	{
 		Assert.False(w.SettingsFailed);
@@ -47,7 +47,7 @@ public class JobTests : IDisposable
 		Assert.True(w.Shows("Restart: Tap to play again"), w.Screen);
 	}
 
-	[Fact] // 3: met objectives raise the score; a wrong action or a timeout ends the game
+	[Fact] // met objectives raise the score; a wrong action or a timeout ends the game
 	public void Play()
 	{
 		w.Click("Start", false);
@@ -68,7 +68,7 @@ public class JobTests : IDisposable
 		Assert.NotEqual(G.gameView, G.CurrentView);
 	}
 
-	[Fact] // 4: pause stops the objective, resume goes on; by button and by back key
+	[Fact] // pause stops the objective, resume goes on; by button and by back key
 	public void PauseAndResume()
 	{
 		w.Click("Start", false);
@@ -90,7 +90,7 @@ public class JobTests : IDisposable
 		Assert.Equal(2, w.Score);
 	}
 
-	[Fact] // 5: lose shows score, best score and a new record; restart starts a new game
+	[Fact] // lose shows score, best score and a new record; restart starts a new game
 	public void Lose()
 	{
 		Assert.Equal(G.lose, w.LoseAt(1));
@@ -105,7 +105,7 @@ public class JobTests : IDisposable
 		Assert.True(w.Shows("Score: " + Phrase("score") + " 0") && w.Shows("Best: 1"), w.Screen);
 	}
 
-	[Fact] // 6: save-me runs out into lose; a drag plays the rewarded ad and the same game goes on
+	[Fact] // save-me runs out into lose; a drag plays the rewarded ad and the same game goes on
 	public void SaveMe()
 	{
 		Assert.Equal(G.saveMe, w.LoseAt(2));
@@ -127,7 +127,7 @@ public class JobTests : IDisposable
 		Assert.True(finished);
 	}
 
-	[Fact] // 7: rate-us runs out into lose; in a new install a drag opens the review page, then lose
+	[Fact] // rate-us runs out into lose; in a new install a drag opens the review page, then lose
 	public void RateUs()
 	{
 		Assert.Equal(G.lose, w.LoseAt(0));
@@ -144,7 +144,7 @@ public class JobTests : IDisposable
 		}
 	}
 
-	[Fact] // 8: back key in menu (exit popup), shop, game, pause, save-me and lose
+	[Fact] // back key in menu (exit popup), shop, game, pause, save-me and lose
 	public void BackKey()
 	{
 		w.Back();
@@ -173,7 +173,7 @@ public class JobTests : IDisposable
 		Assert.True(EngineHost.QuitRequested);
 	}
 
-	[Fact] // 9: shop: buying answers unpaid with an error alert; restore ends with no item; return
+	[Fact] // shop: buying answers unpaid with an error alert; restore ends with no item; return
 	public void Shop()
 	{
 		w.Click("Shop");
@@ -193,7 +193,7 @@ public class JobTests : IDisposable
 		Assert.True(w.At(G.mainMenu));
 	}
 
-	[Fact] // 10: a paid purchase validated by the server removes the banner, also after a restart
+	[Fact] // a paid purchase validated by the server removes the banner, also after a restart
 	public void AdsRemoved()
 	{
 		GoogleIAB.paidForTests = true;
@@ -215,7 +215,7 @@ public class JobTests : IDisposable
 		Assert.False(Said("[AdMob]"));
 	}
 
-	[Fact] // 11: settings: the language switch changes the texts; sound and music switches are kept and obeyed
+	[Fact] // settings: the language switch changes the texts; sound and music switches are kept and obeyed
 	public void SettingsScreen()
 	{
 		Assert.True(G.music.musicSource.isPlaying);
@@ -242,7 +242,7 @@ public class JobTests : IDisposable
 		Assert.Same(G.music.dragSound, G.music.soundSource.lastClip);
 	}
 
-	[Fact] // 12: share writes a PNG of the card and hands subject, text and link to the share sheet; the picture follows the phrase
+	[Fact] // share writes a PNG of the card and hands subject, text and link to the share sheet; the picture follows the phrase
 	public void Share()
 	{
 		Assert.Equal(G.lose, w.LoseAt(0));
@@ -259,7 +259,7 @@ public class JobTests : IDisposable
 		Assert.True(pic.picture_ids.Contains(G.shareContent.mainSprite.mainTexture.name), key + ": " + G.shareContent.mainSprite.mainTexture.name);
 	}
 
-	[Fact] // 13: banner after the first game, interstitial from the zone's first network when the game counter is reached
+	[Fact] // banner after the first game, interstitial from the zone's first network when the game counter is reached
 	public void Ads()
 	{
 		Assert.True(w.Shows("banner: none"));
@@ -277,7 +277,7 @@ public class JobTests : IDisposable
 		Assert.False(Said("video shown"));
 	}
 
-	[Fact] // 14: screen and design events, the score report, leaderboard and achievements UIs
+	[Fact] // screen and design events, the score report, leaderboard and achievements UIs
 	public void AnalyticsAndSocial()
 	{
 		Assert.Contains("design Screen:MENU", GameAnalytics.Events);
@@ -297,7 +297,7 @@ public class JobTests : IDisposable
 		Assert.Equal("design Lose::calm:score 3", GameAnalytics.Events.Last());
 	}
 
-	[Fact] // 15: a message popup's timer runs out into its callback; yes and cancel; the blocker holds the back key
+	[Fact] // a message popup's timer runs out into its callback; yes and cancel; the blocker holds the back key
 	public void Popups()
 	{
 		bool timedOut = false, yes = false, no = false, hidden = false;
@@ -335,7 +335,7 @@ public class JobTests : IDisposable
 
 	static ConfirmPopup TopPopup() { return Game.TopPopup().GetComponent<ConfirmPopup>(); }
 
-	[Fact] // 16: a stored game survives a restart and clears; bad stored protected data reads as empty
+	[Fact] // a stored game survives a restart and clears; bad stored protected data reads as empty
 	public void StoredGame()
 	{
 		Assert.False(UserPrefs.HasStoredGame());
